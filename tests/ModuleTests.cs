@@ -1,7 +1,39 @@
+using System.Runtime.InteropServices;
+using System.Security;
 using Xunit;
 
-public class ModuleTests
+public unsafe class ModuleTests
 {
+    [DllImport("gdi32.dll")]
+    [SuppressUnmanagedCodeSecurity]
+    static extern uint GetPixel(HDC__* p0, int p1, int p2);
+
+    [Fact]
+    public void TimerProc2DrawsTheTwoFramesInTurnOverTheBackground()
+    {
+        tagWNDCLASSEXA wc;
+        HWND__* hWnd;
+        fixed (byte* name = "Program"u8)
+        {
+            wc.lpfnWndProc = (void*)Marshal.GetFunctionPointerForDelegate(Module.wndProc);
+            wc.lpszClassName = (sbyte*)name;
+            Module.RegisterClassExA(&wc);
+            hWnd = Module.CreateWindowExA(0, (sbyte*)name, (sbyte*)name, 0, 0, 0, 520, 520, null, null, null, null);
+        }
+        Module.SetPixelV(Module.memdc, 10, 525, 255);
+        Module.SetPixelV(Module.memdc, 148, 526, 65280);
+        Module.SetPixelV(Module.memdc, 30, 527, 16711935);
+        Module.SetPixelV(Module.memdc, 226, 251, 16711680);
+        Module.TimerProc2(hWnd, 275, 1, 0);
+        Assert.Equal(255U, GetPixel(Module.hdcWork, 206, 249));
+        Assert.Equal(16711680U, GetPixel(Module.hdcWork, 226, 251));
+        Module.TimerProc2(hWnd, 275, 1, 0);
+        Assert.Equal(65280U, GetPixel(Module.hdcWork, 216, 250));
+        Assert.Equal(0U, GetPixel(Module.hdcWork, 206, 249));
+        Module.TimerProc2(hWnd, 275, 1, 0);
+        Assert.Equal(255U, GetPixel(Module.hdcWork, 206, 249));
+    }
+
     [Fact]
     public void HitHanteiHitsOnOverlapButNotOnTouchingEdges()
     {
