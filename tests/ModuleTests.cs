@@ -20,6 +20,7 @@ public unsafe class ModuleTests
             Module.RegisterClassExA(&wc);
             hWnd = Module.CreateWindowExA(0, (sbyte*)name, (sbyte*)name, 0, 0, 0, 520, 520, null, null, null, null);
         }
+        // A pixel of frame 0, one of frame 1, and a magenta one of frame 0 over a marked background pixel.
         Module.SetPixelV(Module.memdc, 10, 525, 255);
         Module.SetPixelV(Module.memdc, 148, 526, 65280);
         Module.SetPixelV(Module.memdc, 30, 527, 16711935);
