@@ -1,5 +1,5 @@
 // Win32 types that Module uses, under their Windows SDK names; each holds only the fields that
-// the program or the stand-in reads, in the SDK's order.
+// the program or the stand-in uses, in the SDK's order.
 internal struct HWND__
 {
 }

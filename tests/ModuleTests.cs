@@ -25,7 +25,7 @@ public unsafe class ModuleTests
         Module.SetPixelV(Module.memdc, 148, 526, 65280);
         Module.SetPixelV(Module.memdc, 30, 527, 16711935);
         Module.SetPixelV(Module.memdc, 226, 251, 16711680);
-        Module.TimerProc2(hWnd, 275, 1, 0);
+        Module.TimerProc2(hWnd, 275, 1, 0); // WM_TIMER
         Assert.Equal(255U, GetPixel(Module.hdcWork, 206, 249));
         Assert.Equal(16711680U, GetPixel(Module.hdcWork, 226, 251));
         Module.TimerProc2(hWnd, 275, 1, 0);
