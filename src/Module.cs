@@ -175,12 +175,16 @@ internal unsafe partial class Module
         // w is the tilt measured from 180 degrees; the angle is rotated by -w so the surface lies
         // flat, mirrored there, then rotated back.
         w = Keisya - 180;
-        // Only one wrap at 360 is applied, so the angle is expected to already be in degrees
-        // within 0..359.
+        // One wrap either way brings h into 0..359, so the angle and tilt are expected to already be
+        // in degrees within 0..359.
         h = Kakudo - w;
         if (h >= 360)
         {
             h = h - 360;
+        }
+        if (h < 0)
+        {
+            h = h + 360;
         }
         // Mirroring about 180 degrees: h becomes 180 + |h - 180|. Example: Kakudo=45, Keisya=180
         // gives w=0, h=45, |45-180|=135, h=315, so the result is 315.

@@ -49,5 +49,6 @@ public unsafe class ModuleTests
         Assert.Equal(315, Module.Hanekaeri(45, 180));
         Assert.Equal(240, Module.Hanekaeri(300, 90));
         Assert.Equal(80, Module.Hanekaeri(100, 270));
+        Assert.Equal(45, Module.Hanekaeri(45, 270));
     }
 }
